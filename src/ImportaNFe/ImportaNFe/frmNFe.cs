@@ -43,7 +43,7 @@ namespace ImportaNFe
                     using (var httpClient = new HttpClient())
                     {
                         var httpContent = new StringContent(snippet, Encoding.UTF8, "application/json");
-                        httpClient.BaseAddress = new Uri("http://integracao.example:2801/service/");
+                        httpClient.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["EnderecoIntegracao"]);
                         var url = "api/Integracao/Recuperar";
                         var response = httpClient.PostAsync(url, httpContent).Result;
                         string sResposta = "";
