@@ -7,6 +7,7 @@ using System.Net;
 using System.Reflection;
 using System.Text;
 using System.Threading.Tasks;
+using System.Web.Script.Serialization;
 using System.Windows.Forms;
 using Xunit;
 
@@ -42,7 +43,8 @@ namespace ImportaNFe.Tests
         public void Executar_EnviaOsTxtAntigosEMoveParaProcessados()
         {
             Encoding w1252 = Encoding.GetEncoding("Windows-1252");
-            Gravar("a.txt", "insert into nfe values (\"ação\")\r\nselect 1", w1252, true);
+            string sTexto = "insert into nfe values (\"ação\", 'C:\\temp\\x')\r\n\tselect 1";
+            Gravar("a.txt", sTexto, w1252, true);
             Gravar("b.txt", "select 2", w1252, true);
             Gravar("c.xml", "<nfe/>", w1252, true);
             Gravar("novo.txt", "select 3", w1252, false);
@@ -53,23 +55,31 @@ namespace ImportaNFe.Tests
                 Assert.Equal(new[] { "a.txt", "b.txt" }, Directory.GetFiles(Path.Combine(sDiretorio, "Processados")).Select(Path.GetFileName).OrderBy(s => s));
                 Assert.Equal(new[] { "c.xml", "novo.txt" }, Directory.GetFiles(sDiretorio).Select(Path.GetFileName).OrderBy(s => s));
                 Assert.Equal(new[] { "/service/api/Integracao/Recuperar" }, servidor.Caminhos.Distinct());
-                Assert.Equal(new[] { "{\"SQL\":\"insert into nfe values (\\\"ação\\\")\r\nselect 1\"}", "{\"SQL\":\"select 2\"}" }, servidor.Corpos.OrderBy(s => s));
-                var timer = (Timer)typeof(frmNFe).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
-                Assert.True(timer.Enabled);
-                Assert.Equal(60000, timer.Interval);
+                var json = new JavaScriptSerializer();
+                Assert.Equal(new[] { sTexto, "select 2" }, servidor.Corpos.Select(c => json.Deserialize<Dictionary<string, string>>(c)["SQL"]).OrderBy(s => s));
+                Assert.All(servidor.Corpos, c => Assert.DoesNotContain(c, char.IsControl));
+                AssertRepeteEm60s(form);
             }
         }
 
         [Fact]
-        public void Executar_ErroDoServidorMostraOErroEMantemOArquivo()
+        public void Executar_ErrosMantemOArquivoERepetemAExecucao()
         {
             Gravar("a.txt", "select 1", Encoding.ASCII, true);
+            // sem servidor: erro de rede
+            using (var form = Executar())
+            {
+                Assert.Contains("Exception", form.Controls["label1"].Text);
+                AssertRepeteEm60s(form);
+            }
             using (var servidor = new Servidor(500))
             using (var form = Executar())
             {
-                Assert.Contains("500", form.Controls["label1"].Text);
-                Assert.True(File.Exists(Path.Combine(sDiretorio, "a.txt")));
+                Assert.Equal("Processados 1", form.Controls["label1"].Text);
+                Assert.Single(servidor.Corpos);
+                AssertRepeteEm60s(form);
             }
+            Assert.True(File.Exists(Path.Combine(sDiretorio, "a.txt")));
         }
 
         [Fact]
@@ -101,6 +111,13 @@ namespace ImportaNFe.Tests
             string sArquivo = Path.Combine(sDiretorio, sNome);
             File.WriteAllText(sArquivo, sTexto, encoding);
             if (bAntigo) File.SetLastWriteTime(sArquivo, DateTime.Now.AddMinutes(-5));
+        }
+
+        private static void AssertRepeteEm60s(frmNFe form)
+        {
+            var timer = (Timer)typeof(frmNFe).GetField("timer", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            Assert.True(timer.Enabled);
+            Assert.Equal(60000, timer.Interval);
         }
 
         private frmNFe Executar()

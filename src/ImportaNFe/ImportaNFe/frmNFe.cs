@@ -38,7 +38,7 @@ namespace ImportaNFe
                 try
                 {
                     String snippet = result;
-                    snippet = snippet.Replace("\"", "\\\"");
+                    snippet = System.Web.HttpUtility.JavaScriptStringEncode(snippet);
                     snippet = "{\"SQL\":\"" + snippet + "\"}";
                     using (var httpClient = new HttpClient())
                     {
@@ -58,7 +58,7 @@ namespace ImportaNFe
                         }
                         else
                         {
-                            sResposta = response.EnsureSuccessStatusCode().ToString();
+                            sResposta = response.ToString();
                             label1.Text = sResposta;
                             System.Threading.Thread.Sleep(10000);
                         }
@@ -67,6 +67,8 @@ namespace ImportaNFe
                 catch (Exception erro)
                 {
                     label1.Text = erro.ToString();
+                    timer.Interval = 60000;
+                    timer.Enabled = true;
                     return;
                 }
             }
