@@ -27,29 +27,29 @@ namespace ImportaNFe
             List<string> lstArquivos = Relacao_Arquivos_Classificada(txtDiretorio.Text, "*.txt");
             int iProcessados = 0;
             DateTime minLido = DateTime.Now.AddMinutes(-1);
-            foreach (string p in lstArquivos)
+            foreach (string sArquivo in lstArquivos)
             {
-                if (File.GetLastWriteTime(txtDiretorio.Text + p) >= minLido) continue;
-                label1.Text = "Processando " + p.ToString();
+                if (File.GetLastWriteTime(txtDiretorio.Text + sArquivo) >= minLido) continue;
+                label1.Text = "Processando " + sArquivo.ToString();
                 iProcessados++;
                 this.Refresh();
                 System.Threading.Thread.Sleep(1000);
-                string result = Arquivo_Texto_String(txtDiretorio.Text + p);
+                string sConteudo = Arquivo_Texto_String(txtDiretorio.Text + sArquivo);
                 try
                 {
-                    String snippet = result;
-                    snippet = System.Web.HttpUtility.JavaScriptStringEncode(snippet);
-                    snippet = "{\"SQL\":\"" + snippet + "\"}";
+                    String sJson = sConteudo;
+                    sJson = System.Web.HttpUtility.JavaScriptStringEncode(sJson);
+                    sJson = "{\"SQL\":\"" + sJson + "\"}";
                     using (var httpClient = new HttpClient())
                     {
-                        var httpContent = new StringContent(snippet, Encoding.UTF8, "application/json");
+                        var httpContent = new StringContent(sJson, Encoding.UTF8, "application/json");
                         httpClient.BaseAddress = new Uri(System.Configuration.ConfigurationManager.AppSettings["EnderecoIntegracao"]);
                         var url = "api/Integracao/Recuperar";
                         var response = httpClient.PostAsync(url, httpContent).Result;
                         string sResposta = "";
                         if (response.IsSuccessStatusCode)
                         {
-                            RenameFile(txtDiretorio.Text + p, IncludeTrailingPathDelimiter(txtDiretorio.Text + "Processados") + p, ref sResposta);
+                            RenameFile(txtDiretorio.Text + sArquivo, IncludeTrailingPathDelimiter(txtDiretorio.Text + "Processados") + sArquivo, ref sResposta);
                             if (sResposta != "")
                             {
                                 label1.Text = sResposta;
