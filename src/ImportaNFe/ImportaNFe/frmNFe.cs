@@ -30,15 +30,14 @@ namespace ImportaNFe
             foreach (string sArquivo in lstArquivos)
             {
                 if (File.GetLastWriteTime(txtDiretorio.Text + sArquivo) >= minLido) continue;
-                label1.Text = "Processando " + sArquivo.ToString();
+                label1.Text = "Processando " + sArquivo;
                 iProcessados++;
                 this.Refresh();
                 System.Threading.Thread.Sleep(1000);
                 string sConteudo = Arquivo_Texto_String(txtDiretorio.Text + sArquivo);
                 try
                 {
-                    String sJson = sConteudo;
-                    sJson = System.Web.HttpUtility.JavaScriptStringEncode(sJson);
+                    String sJson = System.Web.HttpUtility.JavaScriptStringEncode(sConteudo);
                     sJson = "{\"SQL\":\"" + sJson + "\"}";
                     using (var httpClient = new HttpClient())
                     {
@@ -138,7 +137,6 @@ namespace ImportaNFe
                 sExtensao = aMask.Substring(iPosPonto).ToUpper();
                 if (sExtensao.Contains("*")) sExtensao = string.Empty;
             }
-            string cDiretorio = string.Empty;
             for (int i = 0; i < lstFileInfo.Length; i++)
             {
                 // se foi passada extensao verifica a colocacao do arquivo na lista
@@ -147,7 +145,7 @@ namespace ImportaNFe
                     if (lstFileInfo[i].Extension.ToUpper() != sExtensao) continue;
                 }
                 // adiciona o arquivo na lista
-                lstArquivos.Add(cDiretorio + lstFileInfo[i].Name);
+                lstArquivos.Add(lstFileInfo[i].Name);
             }
 
             // devolve a lista
